@@ -77,7 +77,7 @@ namespace StaahFetchService
         private int ResponseSts = 0;
         private string ResEchoTkn = string.Empty;
         private string ResResponse = string.Empty;
-        string DirPth = System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "XmlFiles";
+        string DirPth = System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + "XmlFiles";
         string DirResPth = System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "XmlFiles" + "\\" + "ReservationXml";
 
         private static TimeSpan waitTime = new TimeSpan(0, 0, 20);
@@ -240,7 +240,7 @@ namespace StaahFetchService
                                                         // This connection serves the account, URL,
                                                         // last-booking and timestamp queries below. It is
                                                         // closed after the mapping's accounts are processed.
-                                                        objDb.wsOpenConnection();
+                                                        objDb.wsOpenConnection(objDb.wsConString);
                                                         crSql = "SELECT COMPANY_ID,INT_HOTEL_ID,G_USR,G_PWD,A_ID,CM_ID FROM " +
                                                                 "YYINTM0105 WHERE COMPANY_ID=@CompanyId AND INT_HOTEL_ID=@HotelId AND CM_ID =@CmId" +
                                                                 " AND OFF_STATUS IS NULL AND RES_IND = 1";
