@@ -15,8 +15,7 @@ sealed class SqlServerStandIn
     // Latin1_General_CI_AS, the collation that is announced and written into string types.
     static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     readonly string dataFolder;
-    readonly HashSet<string> newDatabases = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-    readonly HashSet<string> seenDatabases = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+    readonly Dictionary<string, bool> newAtStart = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
     public SqlServerStandIn(string dataFolder)
     {
@@ -31,9 +30,9 @@ sealed class SqlServerStandIn
     /// stand-in started, so a restart on the same data folder keeps what is there.</summary>
     public void RunScript(string database, string file)
     {
-        if (seenDatabases.Add(database) && !File.Exists(Path.Combine(dataFolder, database + ".db")))
-            newDatabases.Add(database);
-        if (!newDatabases.Contains(database))
+        if (!newAtStart.ContainsKey(database))
+            newAtStart[database] = !File.Exists(Path.Combine(dataFolder, database + ".db"));
+        if (!newAtStart[database])
             return;
         using var connection = new SqliteConnection(ConnectionString(database));
         connection.Open();
@@ -137,7 +136,7 @@ sealed class SqlServerStandIn
                     Send(stream, reply.ToArray());
                 }
             }
-            catch (IOException) { }
+            catch (Exception) { } // a broken or unexpected exchange ends this connection only
             finally
             {
                 transaction?.Dispose();
