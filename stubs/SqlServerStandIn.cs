@@ -23,15 +23,16 @@ sealed class SqlServerStandIn
         Directory.CreateDirectory(dataFolder);
     }
 
-    string ConnectionString(string database) =>
-        "Data Source=" + Path.Combine(dataFolder, database + ".db");
+    string DatabaseFile(string database) => Path.Combine(dataFolder, database + ".db");
+
+    string ConnectionString(string database) => "Data Source=" + DatabaseFile(database);
 
     /// <summary>Runs a script into a database, but only into one that did not exist when the
     /// stand-in started, so a restart on the same data folder keeps what is there.</summary>
     public void RunScript(string database, string file)
     {
         if (!newAtStart.ContainsKey(database))
-            newAtStart[database] = !File.Exists(Path.Combine(dataFolder, database + ".db"));
+            newAtStart[database] = !File.Exists(DatabaseFile(database));
         if (!newAtStart[database])
             return;
         using var connection = new SqliteConnection(ConnectionString(database));

@@ -63,11 +63,11 @@ namespace Tests
             string Mapping(string cm, string database, string hotel, string company) =>
                 "INSERT INTO YYINTM0100 (COMPANY_ID, CM_ID, A_IND, SR_N, DB_N, US_ID, US_PS, INT_HOTEL_ID, WIN_PROP_ID) VALUES ('WS', '"
                 + cm + "', 1, '" + server + "', '" + database + "', 'sa', 'staah', '" + hotel + "', '" + company + "')";
-            string Account(string cm, string hotel, string company, string location, int port) => new[] {
+            string Account(string cm, string hotel, string company, string location, int port) =>
                 "INSERT INTO YYINTM0105 (COMPANY_ID, INT_HOTEL_ID, CM_ID, G_USR, G_PWD, A_ID, OFF_STATUS, RES_IND) VALUES ('"
-                + company + "', '" + hotel + "', '" + cm + "', 'hotel" + location + "', 'secret" + location + "', '" + location + "', NULL, 1)",
-                "INSERT INTO YYINTM0102 (COMPANY_ID, INT_HOTEL_ID, CM_ID, I_METH, I_URL, A_IND) VALUES ('"
-                + company + "', '" + hotel + "', '" + cm + "', 'RS', 'http://127.0.0.1:" + port + "/', 1)" }.Aggregate((a, b) => a + ";" + b);
+                + company + "', '" + hotel + "', '" + cm + "', 'hotel" + location + "', 'secret" + location + "', '" + location + "', NULL, 1);"
+                + "INSERT INTO YYINTM0102 (COMPANY_ID, INT_HOTEL_ID, CM_ID, I_METH, I_URL, A_IND) VALUES ('"
+                + company + "', '" + hotel + "', '" + cm + "', 'RS', 'http://127.0.0.1:" + port + "/', 1)";
             standIns.Insert("SETTINGSDB", Mapping("STH", "HOTEL_A", "H1", "C1"), Mapping("STMX", "HOTEL_B", "H2", "C2"),
                 Mapping("STH", "HOTEL_C", "H3", "C3"), Mapping("STH", "HOTEL_C", "H3", "C3").Replace("', 1, '", "', 0, '"));
             standIns.Insert("HOTEL_A", Account("STH", "H1", "C1", "5001", standIns.ChannelPort));
