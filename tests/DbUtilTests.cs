@@ -41,6 +41,7 @@ namespace Tests
                 new SqlParameter("@Method", "RS"), new SqlParameter("@Active", 1)));
             Assert.Equal("", db.wsGetVal("SELECT I_URL FROM YYINTM0102 WHERE I_METH=@Method", new SqlParameter("@Method", "RM")));
             Assert.Equal(2, db.wsGetInt("SELECT COUNT(*) FROM YYINTM0102 WHERE COMPANY_ID='C4'"));
+            Assert.Equal(0, db.wsGetInt("SELECT MAX(A_IND) FROM YYINTM0102 WHERE COMPANY_ID='none'"));
             db.wsCloseConnection();
         }
 
@@ -58,7 +59,8 @@ namespace Tests
 
             db.wsOpenConnection(standIns.ConnectionString("J4DB"));
             DataTable rows = db.wsGetRows("SELECT WEBREF_1, C_DT FROM YYINTT0100 WHERE COMPANY_ID='T4'");
-            db.wsCloseConnection();
+            // No transaction is left to commit on a connection opened without one.
+            db.wsCloseConnection(true, false);
             Assert.Equal(1, rows.Rows.Count);
             Assert.Equal("KEPT", rows.Rows[0]["WEBREF_1"]);
             Assert.Equal(DateTime.Today, ((DateTime)rows.Rows[0]["C_DT"]).Date);

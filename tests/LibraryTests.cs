@@ -78,6 +78,9 @@ namespace Tests
             Assert.Equal("INSERT INTO T(N) VALUES ('O''Brien \"X\"')", cDbUntility.wInsertQry_New("T", Row("N", "O'Brien \"X\"")));
             Assert.Equal("UPDATE T SET N= 'O Brien'", cDbUntility.wUpdateQry("T", Row("N", "O'Brien"), ""));
             Assert.Equal("UPDATE T SET N= 'O''Brien'", cDbUntility.wUpdateQry_New("T", Row("N", "O'Brien"), ""));
+            // A quoted value is cleaned even when it mentions LEFT(; only a raw '#' value keeps its quotes.
+            Assert.Equal("INSERT INTO T(N) VALUES ('Turn LEFT(lift) to O''Brien''s')", cDbUntility.wInsertQry_New("T", Row("N", "Turn LEFT(lift) to O'Brien's")));
+            Assert.Equal("INSERT INTO T(M) VALUES (LEFT('2017-01',4))", cDbUntility.wInsertQry("T", Row("#M", "LEFT('2017-01',4)")));
         }
 
         [Fact]
@@ -87,8 +90,8 @@ namespace Tests
             Assert.Equal("a&lt;b&gt;&amp;lt;\"", cDbUntility.whtmlencode("a<b>&lt;\""));
             Assert.Equal("O Brien  X ", cDbUntility.wTrim("O'Brien \"X\""));
             Assert.Equal("O''Brien \"X\"", cDbUntility.wTrim_New("O'Brien \"X\""));
-            Assert.Equal("LEFT(N,'x')", cDbUntility.wTrim("LEFT(N,'x')"));
-            Assert.Equal("LEFT(N,'x')", cDbUntility.wTrim_New("LEFT(N,'x')"));
+            Assert.Equal("LEFT(N, x )", cDbUntility.wTrim("LEFT(N,'x')"));
+            Assert.Equal("LEFT(N,''x'')", cDbUntility.wTrim_New("LEFT(N,'x')"));
         }
 
         [Fact]
@@ -129,18 +132,18 @@ namespace Tests
                 Assert.Equal("4/1/2017", wFormatDate(Jan4));
                 Assert.Equal("4/1/2017 3:05:00 PM", wFormatDate(Jan4, true));
             });
+            InCulture("ja-JP", () => Assert.Equal("04/01/2017 15:05:00", wFormatDate(Jan4, true)));
         }
 
         [Fact]
-        public void DateTime_text_reads_back_and_needs_a_known_separator()
+        public void DateTime_text_reads_back_in_each_culture()
         {
-            foreach (string culture in new[] { "en-GB", "en-US" })
+            foreach (string culture in new[] { "en-GB", "en-US", "de-DE" })
                 InCulture(culture, () =>
                 {
                     Assert.Equal(Jan4.Date, wFormatDate(wFormatDate(Jan4)));
                     Assert.Equal(wFormatDate(Jan4), wFormatDate(Jan4, false));
                 });
-            InCulture("de-DE", () => Assert.Equal("", wFormatDate(Jan4)));
         }
 
         [Fact]
@@ -156,9 +159,9 @@ namespace Tests
         }
 
         [Fact]
-        public void DateTime_formats_pad_parts_in_either_culture()
+        public void DateTime_formats_pad_parts_in_each_culture()
         {
-            foreach (string culture in new[] { "en-GB", "en-US" })
+            foreach (string culture in new[] { "en-GB", "en-US", "de-DE", "ja-JP" })
                 InCulture(culture, () =>
                 {
                     Assert.Equal("01/04/2017", wFormatDate(Jan4, wDateFormat.wMMDDYYY));

@@ -24,11 +24,14 @@ namespace Tests
         static void Start(Service1 service) =>
             typeof(Service1).GetMethod("OnStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(service, new object[] { new string[0] });
 
+        static System.Timers.Timer Timer(Service1 service, string timer) =>
+            (System.Timers.Timer)typeof(Service1).GetField(timer, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service);
+
         /// <summary>Stops the service's timers, so that no later pass runs into another test.</summary>
         static void Stop(Service1 service)
         {
             foreach (string timer in new[] { "timer1", "timer2" })
-                ((System.Timers.Timer)typeof(Service1).GetField(timer, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service)).Dispose();
+                Timer(service, timer).Dispose();
         }
 
         static string[] Events() =>
@@ -77,10 +80,15 @@ namespace Tests
             standIns.Insert("HOTEL_C", Account("STH", "H3", "C3", "5003", StandIns.FreePort()));
             File.Delete(logFile);
 
+            // The first ticks find the settings blank; a later tick must still run the pass.
+            standIns.WriteSettings(" ");
             Service1 service = new Service1();
             Start(service);
             try
             {
+                Timer(service, "timer1").Interval = 200;
+                Thread.Sleep(1000);
+                standIns.WriteSettings("staah");
                 for (int wait = 0; wait < 600 && !(File.Exists(logFile) && File.ReadAllText(logFile).Contains("sData1 Value is empty")); wait++)
                     Thread.Sleep(100);
             }

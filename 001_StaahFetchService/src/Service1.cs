@@ -187,8 +187,9 @@ namespace StaahFetchService
                 {
                     if (!synStatus)
                     {
-                        synStatus = true;
-                        if (objDb.FnGetServerName())
+                        // Stays false when the settings check fails or throws, so the next tick tries again.
+                        synStatus = objDb.FnGetServerName();
+                        if (synStatus)
                             {
                             // Process-wide: outgoing HTTPS may use TLS 1.0 to 1.2. A server
                             // certificate is accepted only when it has no policy errors.
@@ -403,9 +404,10 @@ namespace StaahFetchService
             string lcUniqueId = string.Empty;
             try
             {
-                // Picks the row with the latest C_DT among rows with a non-empty WEBREF_1. If
-                // several rows share that C_DT, only the first is used.
-                crSql = " SELECT WEBREF_1 FROM YYINTT0100 WHERE COMPANY_ID=@CompanyId AND INT_HOTEL_ID=@HotelId AND C_DT IN("
+                // Picks the row with the latest C_DT among this channel manager's rows with a
+                // non-empty WEBREF_1. If several rows share that C_DT, only the first is used.
+                crSql = " SELECT WEBREF_1 FROM YYINTT0100 WHERE COMPANY_ID=@CompanyId AND INT_HOTEL_ID=@HotelId AND CM_ID =@CmId"
+                      + " AND WEBREF_1 IS NOT NULL AND WEBREF_1 <> '' AND C_DT IN("
                       + " SELECT MAX(C_DT) FROM YYINTT0100 WHERE COMPANY_ID=@CompanyId "
                       + " AND WEBREF_1 IS NOT NULL AND WEBREF_1 <> '' AND INT_HOTEL_ID=@HotelId AND CM_ID =@CmId)";
                   DataTable dt = objDb.wsGetRows(crSql, new SqlParameter("@CompanyId", crCompanyID ?? ""), new SqlParameter("@HotelId", strHotelCode ?? ""), new SqlParameter("@CmId", strGdsCode ?? ""));
@@ -454,8 +456,8 @@ namespace StaahFetchService
         }
         /// <summary>
         /// Writes to LogFile/iHGDSSyncLogFile.txt under the service folder and creates the folder
-        /// and file when needed. Each entry is stamped with the file's last write time taken before
-        /// this write. Any logging error is swallowed.
+        /// and file when needed. Each entry is stamped with the time of this write. Any logging error
+        /// is swallowed.
         /// </summary>
         public void LogFileErr(string Logerrors)
         {
@@ -482,7 +484,7 @@ namespace StaahFetchService
                     }
                     else
                     {
-                        File.AppendAllText(strLogFile, "Date :" + File.GetLastWriteTime(strLogFile) + Environment.NewLine + Logerrors);
+                        File.AppendAllText(strLogFile, "Date :" + DateTime.Now + Environment.NewLine + Logerrors + Environment.NewLine);
                     }
 
                 }

@@ -231,6 +231,7 @@ namespace StaahFetchService
                     {
                         wsTrn.Rollback();
                     }
+                    bTrans = false;
                 }
                 wsCon.Close();
             }
@@ -286,13 +287,14 @@ namespace StaahFetchService
             return wsResVal;
         }
         /// <summary>
-        /// Does not open the connection. A null scalar gives 0.
+        /// Does not open the connection. A null or DBNull scalar gives 0.
         /// </summary>
         public int wsGetInt(string wsQry)
         {
             wsCmd.Connection = wsCon;
             wsCmd.CommandText = wsQry;
-            wsResInt = Convert.ToInt32(wsCmd.ExecuteScalar());
+            object wsRes = wsCmd.ExecuteScalar();
+            wsResInt = Convert.IsDBNull(wsRes) ? 0 : Convert.ToInt32(wsRes);
             return wsResInt;
         }
         /// <summary>

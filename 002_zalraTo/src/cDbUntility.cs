@@ -24,7 +24,7 @@ namespace zalraTo
                 if (de.Value != null)
                 {
                     sData = de.Value.ToString();                    
-                    sData = wTrim(sData);
+                    sData = wTrim(sData, sValue.StartsWith("#"));
                 }
                 else
                 {
@@ -142,7 +142,7 @@ namespace zalraTo
                 if (de.Value != null)
                 {
                     sData = de.Value.ToString();
-                    sData = wTrim(sData);
+                    sData = wTrim(sData, sValue.StartsWith("#"));
                 }
                 else
                 {
@@ -250,7 +250,7 @@ namespace zalraTo
                 if (de.Value != null)
                 {
                     sData = de.Value.ToString();
-                    sData = wTrim_New(sData);
+                    sData = wTrim_New(sData, sValue.StartsWith("#"));
                 }
                 else
                 {
@@ -368,7 +368,7 @@ namespace zalraTo
                 if (de.Value != null)
                 {
                     sData = de.Value.ToString();
-                    sData = wTrim_New(sData);
+                    sData = wTrim_New(sData, sValue.StartsWith("#"));
                 }
                 else
                 {
@@ -507,18 +507,19 @@ namespace zalraTo
             str = str.Replace(">", "&gt;");
             return str;
         }
-        public static String wTrim(String sData)
+        public static String wTrim(String sData, Boolean bRaw = false)
         {
-            if (!sData.Contains("LEFT("))
+            // Only a raw value (a '#' key, written without quotes) may keep the quotes of a LEFT( expression.
+            if (!(bRaw && sData.Contains("LEFT(")))
             {
                 sData = sData.Replace("\"", " ");
                 sData = sData.Replace("'", " ");
             }
             return sData;
         }
-        public static String wTrim_New(String sData)
+        public static String wTrim_New(String sData, Boolean bRaw = false)
         {
-            if (!sData.Contains("LEFT("))
+            if (!(bRaw && sData.Contains("LEFT(")))
             {
                 sData = sData.Replace("'", "''");
             }

@@ -107,10 +107,10 @@ namespace zalraTo
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 array_strDate = null;
-                // If the culture's date separator is neither '/' nor '-', neither branch runs and
-                // the result stays empty.
+                // A '.' separator (e.g. "04.01.2017") is read as '/'. With any other separator but
+                // '-', neither branch runs and the result stays empty.
                 if (wTmpDateTime.Contains("/"))
                 {
                     //Wenn culture info aktuell ENGLISCH ist --> Kann so möglich sein, wenn Datum '14/01/2017' ist
@@ -136,7 +136,7 @@ namespace zalraTo
             else
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                 wTmpDateTime = array_strDate[0];
                 array_strDate = null;
 
@@ -191,7 +191,7 @@ namespace zalraTo
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 // Joins every part after the date back into the time with single spaces, so a
                 // designator such as "PM" is kept, e.g. "15:05:00" or "3:05:00 PM".
                 for (int i = 1; i < array_strDate.Length; i++)
@@ -227,13 +227,11 @@ namespace zalraTo
             else
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                 wTmpDateTime = array_strDate[0];
-                // This takes exactly the second and third space-separated parts as the time, so it
-                // expects a culture whose default DateTime text has a designator after the time,
-                // e.g. "1/14/2017 3:05:00 PM" gives "3:05:00 PM"; with only two parts the index
-                // throws, and this overload has no catch.
-                wTmpDateTimeMe = array_strDate[1] + ' ' + array_strDate[2];
+                // Every part after the date is the time, with or without a designator, e.g.
+                // "1/14/2017 3:05:00 PM" gives "3:05:00 PM" and "01/14/2017 15:05:00" "15:05:00".
+                wTmpDateTimeMe = String.Join(" ", array_strDate, 1, array_strDate.Length - 1);
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
                 {
@@ -288,7 +286,7 @@ namespace zalraTo
 
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
                 {
@@ -316,7 +314,7 @@ namespace zalraTo
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
                 {
@@ -347,7 +345,7 @@ namespace zalraTo
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
                 {
@@ -375,7 +373,7 @@ namespace zalraTo
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
                 {
@@ -402,7 +400,7 @@ namespace zalraTo
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
                 {
@@ -428,7 +426,7 @@ namespace zalraTo
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
                 { array_strDate = wTmpDateTime.ToString().Split('/'); }
@@ -451,7 +449,7 @@ namespace zalraTo
             else if (isMonthFirst == false && wDtF == wDateFormat.wDDMMYYYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
 
                 wTmpDateTime = array_strDate[0];
                 if (wTmpDateTime.Contains("/"))
@@ -474,7 +472,7 @@ namespace zalraTo
             else if (isMonthFirst == false && wDtF == wDateFormat.wMMDDYYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                 wTmpDateTime = array_strDate[0];
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
@@ -501,7 +499,7 @@ namespace zalraTo
             else if (isMonthFirst == false && wDtF == wDateFormat.wMMYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                 wTmpDateTime = array_strDate[0];
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
@@ -527,7 +525,7 @@ namespace zalraTo
             else if (isMonthFirst == false && wDtF == wDateFormat.wYYMM)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                 wTmpDateTime = array_strDate[0];
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
@@ -553,7 +551,7 @@ namespace zalraTo
             else if (isMonthFirst == false && wDtF == wDateFormat.wYYMMDD)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                 wTmpDateTime = array_strDate[0];
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
@@ -579,7 +577,7 @@ namespace zalraTo
             else if (isMonthFirst == false && wDtF == wDateFormat.wMMDD)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                string[] array_strDate = wDate.ToString().Split(' ');
+                string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                 wTmpDateTime = array_strDate[0];
                 array_strDate = null;
                 if (wTmpDateTime.Contains("/"))
@@ -607,7 +605,7 @@ namespace zalraTo
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
 
-                wTmpDateTime = array_strDate[0];
+                wTmpDateTime = array_strDate[0].Replace('.', '/');
                 if (wTmpDateTime.Contains("/"))
                 {
                     array_strDate = wTmpDateTime.ToString().Split('/');
@@ -659,7 +657,7 @@ namespace zalraTo
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                     string[] array_strDate = wDate.ToString().Split(' ');
 
-                    wTmpDateTime = array_strDate[0];
+                    wTmpDateTime = array_strDate[0].Replace('.', '/');
                     // Collects everything after the date as the time text, with single spaces,
                     // before the date part is split.
                     for (int i = 1; i < array_strDate.Length; i++)
@@ -694,7 +692,7 @@ namespace zalraTo
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                     string[] array_strDate = wDate.ToString().Split(' ');
-                    wTmpDateTime = array_strDate[0];
+                    wTmpDateTime = array_strDate[0].Replace('.', '/');
                     for (int i = 1; i < array_strDate.Length; i++)
                     {
                         wTmpDateTimeMe = wTmpDateTimeMe + array_strDate[i] + ' ';
@@ -724,7 +722,7 @@ namespace zalraTo
                 else if (!isMonthFirst && wDtF == wDateFormat.wDDMMYYYY)
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                    string[] array_strDate = wDate.ToString().Split(' ');
+                    string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                     wTmpDateTime = array_strDate[0];
                     for (int i = 1; i < array_strDate.Length; i++)
                     {
@@ -755,7 +753,7 @@ namespace zalraTo
                 else if (!isMonthFirst && wDtF == wDateFormat.wMMDDYYY)
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
-                    string[] array_strDate = wDate.ToString().Split(' ');
+                    string[] array_strDate = wMonthFirstText(wDate).Split(' ');
                     wTmpDateTime = array_strDate[0];
                     for (int i = 1; i < array_strDate.Length; i++)
                     {
@@ -788,7 +786,7 @@ namespace zalraTo
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                     string[] array_strDate = wDate.ToString().Split(' ');
-                    wTmpDateTime = array_strDate[0];
+                    wTmpDateTime = array_strDate[0].Replace('.', '/');
                     for (int i = 1; i < array_strDate.Length; i++)
                     {
                         wTmpDateTimeMe = wTmpDateTimeMe + array_strDate[i] + ' ';
@@ -891,7 +889,7 @@ namespace zalraTo
                     wDateRet = Convert.ToDateTime(array_strDate[1] + "/" + array_strDate[0] + "/" + array_strDate[2]);
                 }
                 // aktuelle Uhrzeit hinzufügen
-                if (wIncTime)
+                if (wIncTime && array_strDate != null)
                     wDateRet = Convert.ToDateTime(
                         array_strDate[1] + "/" + array_strDate[0] + "/" + array_strDate[2] + ' ' + wTmpDateTimeMe.Trim());
             }
@@ -1108,6 +1106,16 @@ namespace zalraTo
             return strDateRet;
         }
         /// <summary>
+        /// The DateTime's text as the branches for a culture that is not day-first read it: month,
+        /// day, year. A culture that puts the year first gives the invariant culture's text.
+        /// </summary>
+        private static string wMonthFirstText(DateTime wDate)
+        {
+            if (System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern.ToUpper().StartsWith("Y"))
+                return wDate.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return wDate.ToString();
+        }
+        /// <summary>
         /// Appends an error text to LogFile/zalraToLogFile.txt under the application base
         /// directory, creating the directory and the file when they are absent.
         /// </summary>
@@ -1135,10 +1143,7 @@ namespace zalraTo
                 }
                 else
                 { //if File is there just append the Test.
-                    // The time written is the file's previous last write time, read before this
-                    // append, so it is the time of the earlier entry, not of this one. No newline
-                    // is appended after the error text.
-                    System.IO.File.AppendAllText(zstrLogFile, "Date :" + System.IO.File.GetLastWriteTime(zstrLogFile) + Environment.NewLine + Logerrors);
+                    System.IO.File.AppendAllText(zstrLogFile, "Date :" + DateTime.Now + Environment.NewLine + Logerrors + Environment.NewLine);
                 }
             }
             catch (Exception ex)
