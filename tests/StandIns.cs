@@ -32,7 +32,7 @@ namespace Tests
             string stubs = Path.Combine(Root, "stubs", "bin", configuration, "net10.0", "Stubs.dll");
             string arguments = "\"" + stubs + "\" --sql " + SqlPort + " --data \"" + Path.Combine(Work, "data") + "\"";
             foreach (string database in new[] { "SETTINGSDB", "J3DB", "J4DB", "HOTEL_A", "HOTEL_B", "HOTEL_C" })
-                arguments += " --run " + database + "=\"" + Path.Combine(Root, "001_StaahFetchService", "schema.sql") + "\"";
+                arguments += " --run " + database + "=\"" + Path.Combine(Root, "StaahFetchService", "schema.sql") + "\"";
             arguments += " --channel " + ChannelPort + " --bookings \"" + Path.Combine(Root, "stubs", "sample-bookings.xml") + "\""
                 + " --receiver " + ReceiverPort + " --inbox \"" + Inbox + "\"";
             process = Process.Start(new ProcessStartInfo("dotnet", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
