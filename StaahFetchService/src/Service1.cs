@@ -82,7 +82,7 @@ namespace StaahFetchService
 
         private static TimeSpan waitTime = new TimeSpan(0, 0, 20);
         private static int intCon = 1;
-        private static bool IsDBool = false;
+        private static bool IsDayFirst = false;
 
         string gstNm = "";
         string StaahCRSNo = "";
@@ -171,9 +171,9 @@ namespace StaahFetchService
                 //Date format setting
                 string datePattern = System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern;
                 if (datePattern.Substring(0, 1).ToString().ToUpper() == "M")
-                    IsDBool = false;
+                    IsDayFirst = false;
                 else if (datePattern.Substring(0, 1).ToString().ToUpper() == "D")
-                    IsDBool = true;
+                    IsDayFirst = true;
 
                 if (bStart == false)
                 {

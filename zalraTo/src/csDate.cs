@@ -23,17 +23,17 @@ namespace zalraTo
                 
                 // nch string ShortDate='2017-05-31'
                 // deswegen formatierung
-                bool isMonthFirst = false;
-                // isMonthFirst ends up true only when the short date pattern starts with d or D;
+                bool isDayFirst = false;
+                // isDayFirst ends up true only when the short date pattern starts with d or D;
                 // an M pattern, a year-first pattern or any other first letter leaves it false, so
                 // all of those take the swapping branch below.
                 if (datePattern.Substring(0, 1).ToString().ToUpper() == "M")
-                    isMonthFirst = false;
+                    isDayFirst = false;
                 else if (datePattern.Substring(0, 1).ToString().ToUpper() == "D")
-                    isMonthFirst = true;
+                    isDayFirst = true;
                 
                 //Wenn culture info aktuell deutsch ist
-                if (isMonthFirst == true)
+                if (isDayFirst == true)
                 {
                     // A day-first culture parses the text as it stands; any parse error goes to
                     // the catch, which logs it and returns the default DateTime.
@@ -96,14 +96,14 @@ namespace zalraTo
 
             // string ShortDate='2017-05-31'
             // deswegen formatierung
-            bool isMonthFirst = false;
+            bool isDayFirst = false;
             if (datePattern.Substring(0, 1).ToString().ToUpper() == "M")
-                isMonthFirst = false;
+                isDayFirst = false;
             else if (datePattern.Substring(0, 1).ToString().ToUpper() == "D")
-                isMonthFirst = true;
+                isDayFirst = true;
 
             //Wenn culture info aktuell deutsch ist
-            if (isMonthFirst == true)
+            if (isDayFirst == true)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
@@ -180,14 +180,14 @@ namespace zalraTo
 
             // nach string ShortDate='2017-05-31'
             // deswregen formatierung
-            bool isMonthFirst = false;
+            bool isDayFirst = false;
             if (datePattern.Substring(0, 1).ToString().ToUpper() == "M")
-                isMonthFirst = false;
+                isDayFirst = false;
             else if (datePattern.Substring(0, 1).ToString().ToUpper() == "D")
-                isMonthFirst = true;
+                isDayFirst = true;
 
             //Wenn culture info aktuell deutsch ist
-            if (isMonthFirst == true)
+            if (isDayFirst == true)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
@@ -274,14 +274,14 @@ namespace zalraTo
 
             // nch string ShortDate='2017-05-31'
             // deswegen r die formatierung
-            bool isMonthFirst = false;
+            bool isDayFirst = false;
             if (datePattern.Substring(0, 1).ToString().ToUpper() == "M")
-                isMonthFirst = false;
+                isDayFirst = false;
             else if (datePattern.Substring(0, 1).ToString().ToUpper() == "D")
-                isMonthFirst = true;
+                isDayFirst = true;
 
             // string ShortDate='DD-MM-YY'
-            if (isMonthFirst == true && wDtF == wDateFormat.wDDMMYYYY)
+            if (isDayFirst == true && wDtF == wDateFormat.wDDMMYYYY)
             {
 
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
@@ -310,7 +310,7 @@ namespace zalraTo
             }
 
             // string ShortDate='MM/DD/YYYY'
-            else if (isMonthFirst == true && wDtF == wDateFormat.wMMDDYYY)
+            else if (isDayFirst == true && wDtF == wDateFormat.wMMDDYYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
@@ -341,7 +341,7 @@ namespace zalraTo
                 wDateRet = Convert.ToString(array_strDate[1] + "/" + array_strDate[0] + "/" + array_strDate[2]);
             }
             // string ShortDate='MMYY'
-            else if (isMonthFirst == true && wDtF == wDateFormat.wMMYY)
+            else if (isDayFirst == true && wDtF == wDateFormat.wMMYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
@@ -369,7 +369,7 @@ namespace zalraTo
                 wDateRet = Convert.ToString(array_strDate[1] + array_strDate[2].Substring(2));
             }
             // string ShortDate='YY/MM'
-            else if (isMonthFirst == true && wDtF == wDateFormat.wYYMM)
+            else if (isDayFirst == true && wDtF == wDateFormat.wYYMM)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
@@ -396,7 +396,7 @@ namespace zalraTo
                 wDateRet = Convert.ToString(array_strDate[2].Substring(2) + array_strDate[1]);
             }
             // string ShortDate='YY/MM/DD'
-            else if (isMonthFirst == true && wDtF == wDateFormat.wYYMMDD)
+            else if (isDayFirst == true && wDtF == wDateFormat.wYYMMDD)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
@@ -422,7 +422,7 @@ namespace zalraTo
                 // Two-digit year, month, day with no separator: "14/01/2017" gives "170114".
                 wDateRet = Convert.ToString(array_strDate[2].Substring(2) + array_strDate[1] + array_strDate[0]);
             }
-            else if (isMonthFirst == true && wDtF == wDateFormat.wMMDD)
+            else if (isDayFirst == true && wDtF == wDateFormat.wMMDD)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wDate.ToString().Split(' ');
@@ -446,7 +446,7 @@ namespace zalraTo
                 // Month then day with no separator: "14/01/2017" gives "0114".
                 wDateRet = Convert.ToString(array_strDate[1] + array_strDate[0]);
             }
-            else if (isMonthFirst == false && wDtF == wDateFormat.wDDMMYYYY)
+            else if (isDayFirst == false && wDtF == wDateFormat.wDDMMYYYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -469,7 +469,7 @@ namespace zalraTo
                     wDateRet = Convert.ToString(array_strDate[1] + "/" + array_strDate[0] + "/" + array_strDate[2]);
                 }
             }
-            else if (isMonthFirst == false && wDtF == wDateFormat.wMMDDYYY)
+            else if (isDayFirst == false && wDtF == wDateFormat.wMMDDYYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -496,7 +496,7 @@ namespace zalraTo
                 // "01/14/2017".
                 wDateRet = Convert.ToString(array_strDate[0] + "/" + array_strDate[1] + "/" + array_strDate[2]);
             }
-            else if (isMonthFirst == false && wDtF == wDateFormat.wMMYY)
+            else if (isDayFirst == false && wDtF == wDateFormat.wMMYY)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -522,7 +522,7 @@ namespace zalraTo
                 // Month-first parts: "1/14/2017" gives "0117".
                 wDateRet = Convert.ToString(array_strDate[0] + array_strDate[2].Substring(2));
             }
-            else if (isMonthFirst == false && wDtF == wDateFormat.wYYMM)
+            else if (isDayFirst == false && wDtF == wDateFormat.wYYMM)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -548,7 +548,7 @@ namespace zalraTo
                 // Month-first parts: "1/14/2017" gives "1701".
                 wDateRet = Convert.ToString(array_strDate[2].Substring(2) + array_strDate[0]);
             }
-            else if (isMonthFirst == false && wDtF == wDateFormat.wYYMMDD)
+            else if (isDayFirst == false && wDtF == wDateFormat.wYYMMDD)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -574,7 +574,7 @@ namespace zalraTo
                 // Month-first parts: "1/14/2017" gives "170114".
                 wDateRet = Convert.ToString(array_strDate[2].Substring(2) + array_strDate[0] + array_strDate[1]);
             }
-            else if (isMonthFirst == false && wDtF == wDateFormat.wMMDD)
+            else if (isDayFirst == false && wDtF == wDateFormat.wMMDD)
             {
                 // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                 string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -641,18 +641,18 @@ namespace zalraTo
 
             // nch string ShortDate='2017-05-31'
             // deswegen formatierung
-            bool isMonthFirst = false;
+            bool isDayFirst = false;
             // Unlike the overload without the time flag, any exception here is logged, and the
             // text built so far (often empty) is returned.
             try
             {
                 if (datePattern.Substring(0, 1).ToString().ToUpper() == "M")
-                    isMonthFirst = false;
+                    isDayFirst = false;
                 else if (datePattern.Substring(0, 1).ToString().ToUpper() == "D")
-                    isMonthFirst = true;
+                    isDayFirst = true;
 
                 // string ShortDate='DD-MM-YY'
-                if (isMonthFirst == true && wDtF == wDateFormat.wDDMMYYYY)
+                if (isDayFirst == true && wDtF == wDateFormat.wDDMMYYYY)
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                     string[] array_strDate = wDate.ToString().Split(' ');
@@ -688,7 +688,7 @@ namespace zalraTo
                         wDateRet = wDateRet + ' ' + wTmpDateTimeMe;
                 }
                 // string ShortDate='MM/DD/YYYY'
-                else if (isMonthFirst == true && wDtF == wDateFormat.wMMDDYYY)
+                else if (isDayFirst == true && wDtF == wDateFormat.wMMDDYYY)
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                     string[] array_strDate = wDate.ToString().Split(' ');
@@ -719,7 +719,7 @@ namespace zalraTo
                     if (wIncTime)
                         wDateRet = wDateRet + ' ' + wTmpDateTimeMe;
                 }
-                else if (!isMonthFirst && wDtF == wDateFormat.wDDMMYYYY)
+                else if (!isDayFirst && wDtF == wDateFormat.wDDMMYYYY)
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                     string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -750,7 +750,7 @@ namespace zalraTo
                     if (wIncTime)
                         wDateRet = wDateRet + ' ' + wTmpDateTimeMe;
                 }
-                else if (!isMonthFirst && wDtF == wDateFormat.wMMDDYYY)
+                else if (!isDayFirst && wDtF == wDateFormat.wMMDDYYY)
                 {
                     // StringArry welche später das auftrennen des Datums übernimmt und das formatiert
                     string[] array_strDate = wMonthFirstText(wDate).Split(' ');
@@ -839,16 +839,16 @@ namespace zalraTo
 
             // nach string ShortDate='2017-05-31'
             // deswegen formatierung
-            bool isMonthFirst = false;
+            bool isDayFirst = false;
             // Same culture test as in the other overloads; there is no catch here, so a parse
             // error reaches the caller.
             if (datePattern.Substring(0, 1).ToString().ToUpper() == "M")
-                isMonthFirst = false;
+                isDayFirst = false;
             else if (datePattern.Substring(0, 1).ToString().ToUpper() == "D")
-                isMonthFirst = true;
+                isDayFirst = true;
 
             //Wenn culture info aktuell deutsch ist
-            if (isMonthFirst == true)
+            if (isDayFirst == true)
             {
                 // In a day-first culture the whole text, time included, is parsed as it stands,
                 // whatever wIncTime is.
