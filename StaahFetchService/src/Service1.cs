@@ -197,8 +197,7 @@ namespace StaahFetchService
                             ServicePointManager.ServerCertificateValidationCallback = (object sender1, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
 
 
-                                int ResDly = 0;
-                                ResDly = 60;
+                                int ResDly = 60;
                                 // Example: at 00:00:30 systmr is 30. If Xsystmr is still 86380
                                 // from just before midnight, the difference is negative, so
                                 // Xsystmr drops to 0 and the gate counts from midnight.
@@ -260,7 +259,7 @@ namespace StaahFetchService
                                                                 // account. When no row matches, wsGetVal returns "".
                                                                 sPostURL = objDb.wsGetVal(crSql, new SqlParameter("@CompanyId", crCompId), new SqlParameter("@HotelId", HtlCode), new SqlParameter("@CmId", strResMethod));
                                                                     
-                                                                XmlDocument sData1 = xmlBuildFetch(crCompId, AVLGDS.Rows[X]["G_USR"].ToString().Trim(), AVLGDS.Rows[X]["G_PWD"].ToString().Trim(), AVLGDS.Rows[X]["A_ID"].ToString().Trim(),strResMethod.Trim(), objDb, HtlCode); 
+                                                                XmlDocument xmlFetch = xmlBuildFetch(crCompId, AVLGDS.Rows[X]["G_USR"].ToString().Trim(), AVLGDS.Rows[X]["G_PWD"].ToString().Trim(), AVLGDS.Rows[X]["A_ID"].ToString().Trim(),strResMethod.Trim(), objDb, HtlCode); 
                                                                 crSql = "SELECT CONVERT(VARCHAR,GETDATE(),112) +'.'+ REPLACE(CONVERT(VARCHAR,GETDATE(),108),':','.')";
                                                                 string DateTimeStamp = objDb.wsGetVal(crSql);
                                                                 
@@ -270,14 +269,14 @@ namespace StaahFetchService
                                                                 // The file name uses only the location id, so each
                                                                 // fetch overwrites the last request saved for that
                                                                 // location.
-                                                                sData1.Save(System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + "XmlFiles" + "\\" + "fetchbooking" + AVLGDS.Rows[X]["A_ID"].ToString().Trim()  + ".xml");
+                                                                xmlFetch.Save(DirPth + "\\" + "fetchbooking" + AVLGDS.Rows[X]["A_ID"].ToString().Trim()  + ".xml");
                                                                 LogFileErr("fetchbooking Loc id=" + AVLGDS.Rows[X]["A_ID"].ToString().Trim());
                                                                  lcResponse = "";
                                                                     // A failed post is logged and leaves lcResponse
                                                                     // empty, so nothing is forwarded for this account.
                                                                     try
                                                                     {
-                                                                     lcResponse = zalraTo.cHttpPost.wHttpPost(sPostURL, sData1.OuterXml.Trim());
+                                                                     lcResponse = zalraTo.cHttpPost.wHttpPost(sPostURL, xmlFetch.OuterXml.Trim());
                                                                     }
                                                                     catch (Exception Ex1)
                                                                     {
@@ -380,16 +379,10 @@ namespace StaahFetchService
         /// </summary>
         public string crSelectPostURL(string crCompId, string crGDSCode, string HotelCode, string crResMethod, string crConString)
         {
-            string retValue = string.Empty;
-
-
             crSql = "SELECT I_URL FROM YYINTM0102 WHERE COMPANY_ID=@CompanyId AND " + "INT_HOTEL_ID =@HotelId AND CM_ID=@CmId AND A_IND=1 AND I_METH=@Method";
             objDb.wsOpenConnection(crConString);
-            string retUVal = objDb.wsGetVal(crSql, new SqlParameter("@CompanyId", crCompId ?? ""), new SqlParameter("@HotelId", HotelCode ?? ""), new SqlParameter("@CmId", crGDSCode ?? ""), new SqlParameter("@Method", crResMethod ?? ""));
+            string retValue = objDb.wsGetVal(crSql, new SqlParameter("@CompanyId", crCompId ?? ""), new SqlParameter("@HotelId", HotelCode ?? ""), new SqlParameter("@CmId", crGDSCode ?? ""), new SqlParameter("@Method", crResMethod ?? ""));
             objDb.wsCloseConnection();
-
-
-            retValue = retUVal;
             return retValue;
         }
 
@@ -432,21 +425,21 @@ namespace StaahFetchService
                 eleUsename.InnerText = fPwd.Trim();
                 eleAuthentication.AppendChild(eleUsename);
 
-                  XmlElement eleService = doc.CreateElement("Location");
-                  eleService.SetAttribute("LocationId",fAid.Trim());
-                  eleRoot.AppendChild(eleService);
-                  XmlElement eleLocation;
+                  XmlElement eleLocation = doc.CreateElement("Location");
+                  eleLocation.SetAttribute("LocationId",fAid.Trim());
+                  eleRoot.AppendChild(eleLocation);
+                  XmlElement eleBooking;
                 if (dt.Rows.Count > 0)
                 {
                     lcUniqueId = dt.Rows[0]["WEBREF_1"].ToString().Trim();
-                    eleLocation = doc.CreateElement("LastBookingReceived");
-                    eleLocation.SetAttribute("UniqueId", lcUniqueId);
-                    eleService.AppendChild(eleLocation);
+                    eleBooking = doc.CreateElement("LastBookingReceived");
+                    eleBooking.SetAttribute("UniqueId", lcUniqueId);
+                    eleLocation.AppendChild(eleBooking);
                 }
                 else
                 {
-                     eleLocation = doc.CreateElement("FetchLastBooking");
-                     eleService.AppendChild(eleLocation);
+                     eleBooking = doc.CreateElement("FetchLastBooking");
+                     eleLocation.AppendChild(eleBooking);
                 }     
              }
             catch(Exception ex){

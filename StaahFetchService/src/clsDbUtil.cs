@@ -80,7 +80,7 @@ namespace StaahFetchService
         public clsDbUtil()
         {
 
-            bool res = FnGetServerName();
+            FnGetServerName();
             
         }
         
@@ -125,7 +125,7 @@ namespace StaahFetchService
             {
                 try
                 {
-                    wsConString = "Server=" + SNM + ";Database=" + DbNm + ";UID =" + Uid + "; Pwd=" + Pwd + ";" + "" + "" + ";Max pool size=100;" + "Pooling=yes;Connection Timeout=300;" + "MultipleActiveResultSets=true;";
+                    wsConString = "Server=" + SNM + ";Database=" + DbNm + ";UID =" + Uid + "; Pwd=" + Pwd + ";" + ";Max pool size=100;" + "Pooling=yes;Connection Timeout=300;" + "MultipleActiveResultSets=true;";
                     this.ConString = wsConString;
                     wsCon = new SqlConnection(wsConString);
                     wsCon.Open();
@@ -238,7 +238,6 @@ namespace StaahFetchService
         }
         public DataTable wsGetRows(string wsQry)
         {
-            wsTbl = null;
             wsTbl = new DataTable();
             wsCmd.Connection = wsCon;
             wsCmd.CommandText = wsQry;
@@ -248,7 +247,6 @@ namespace StaahFetchService
         }
         public DataTable wsGetRows(string wsQry, params SqlParameter[] wsParams)
         {
-            wsTbl = null;
             wsTbl = new DataTable();
             wsCmd.Connection = wsCon;
             wsCmd.CommandText = wsQry;
