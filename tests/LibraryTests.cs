@@ -11,7 +11,7 @@ using static zalraTo.csDate;
 
 namespace Tests
 {
-    /// <summary>J5 to J11: the zalraTo library.</summary>
+    /// <summary>The zalraTo library.</summary>
     public class LibraryTests
     {
         static readonly DateTime Jan4 = new DateTime(2017, 1, 4, 15, 5, 0);
@@ -28,7 +28,7 @@ namespace Tests
         static Hashtable Row(string key, object value) => new Hashtable { { key, value } };
 
         [Fact]
-        public void J5_wHttpPost_returns_the_reply_and_throws_when_refused()
+        public void wHttpPost_returns_the_reply_and_throws_when_refused()
         {
             int port = StandIns.FreePort();
             var listener = new HttpListener();
@@ -51,7 +51,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_builders_make_insert_and_update_statements()
+        public void Builders_make_insert_and_update_statements()
         {
             var row = new Hashtable { { "#ROOMS", "2" }, { "GUEST_NM", "Ann" } };
             string insert = cDbUntility.wInsertQry("BOOKING", row);
@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_text_cleaning()
+        public void Text_cleaning()
         {
             Assert.Equal("Caf  x  a b [#$%&!]\r\n", cDbUntility.wSuperTrim("Caf\u00e9\"x\"`a'b\t[#$%&!]\r\n"));
             Assert.Equal("a&lt;b&gt;&amp;lt;\"", cDbUntility.whtmlencode("a<b>&lt;\""));
@@ -95,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_date_text_to_DateTime_by_culture()
+        public void Date_text_to_DateTime_by_culture()
         {
             InCulture("en-GB", () => Assert.Equal(Jan4.Date, wFormatDate("04/01/2017")));
             InCulture("en-US", () => Assert.Equal(Jan4.Date, wFormatDate("04/01/2017")));
@@ -120,7 +120,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_DateTime_to_text_by_culture()
+        public void DateTime_to_text_by_culture()
         {
             InCulture("en-GB", () =>
             {
@@ -147,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_dates_to_a_chosen_format()
+        public void Dates_to_a_chosen_format()
         {
             InCulture("en-GB", () =>
             {
@@ -197,7 +197,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_fnCreateTextFile_appends_to_the_log()
+        public void fnCreateTextFile_appends_to_the_log()
         {
             File.Delete(LogFile);
             fnCreateTextFile("first entry");

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J1 to J3: Service1 started as the host starts it, against the stand-ins.</summary>
+    /// <summary>Service1 started as the host starts it, against the stand-ins.</summary>
     [Collection("stand-ins")]
     public class ServiceTests
     {
@@ -38,7 +38,7 @@ namespace Tests
             new EventLog("StaahFetchServiceLog").Entries.Cast<EventLogEntry>().Select(e => e.Message.Trim()).ToArray();
 
         [Fact]
-        public void J1_start_logs_the_settings_check()
+        public void Start_logs_the_settings_check()
         {
             Service1 service = new Service1();
             Start(service);
@@ -60,7 +60,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_a_pass_fetches_each_mappings_bookings_and_forwards_them()
+        public void A_pass_fetches_each_mappings_bookings_and_forwards_them()
         {
             string server = "127.0.0.1," + standIns.SqlPort;
             string Mapping(string cm, string database, string hotel, string company) =>
@@ -115,15 +115,15 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_crSelectPostURL_gives_the_url_of_a_method_or_nothing()
+        public void crSelectPostURL_gives_the_url_of_a_method_or_nothing()
         {
-            standIns.Insert("J3DB",
+            standIns.Insert("URLDB",
                 "INSERT INTO YYINTM0102 (COMPANY_ID, INT_HOTEL_ID, CM_ID, I_METH, I_URL, A_IND) VALUES ('C9', 'H9', 'STH', 'RS', 'http://rs.example/fetch', 1)",
                 "INSERT INTO YYINTM0102 (COMPANY_ID, INT_HOTEL_ID, CM_ID, I_METH, I_URL, A_IND) VALUES ('C9', 'H9', 'STH', 'AV', 'http://av.example/push', 0)");
             Service1 service = new Service1();
-            Assert.Equal("http://rs.example/fetch", service.crSelectPostURL("C9", "STH", "H9", "RS", standIns.ConnectionString("J3DB")));
-            Assert.Equal("", service.crSelectPostURL("C9", "STH", "H9", "AV", standIns.ConnectionString("J3DB")));
-            Assert.Equal("", service.crSelectPostURL("C9", "STMX", "H9", "RS", standIns.ConnectionString("J3DB")));
+            Assert.Equal("http://rs.example/fetch", service.crSelectPostURL("C9", "STH", "H9", "RS", standIns.ConnectionString("URLDB")));
+            Assert.Equal("", service.crSelectPostURL("C9", "STH", "H9", "AV", standIns.ConnectionString("URLDB")));
+            Assert.Equal("", service.crSelectPostURL("C9", "STMX", "H9", "RS", standIns.ConnectionString("URLDB")));
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Tests
             string configuration = new DirectoryInfo(baseDirectory).Parent.Name;
             string stubs = Path.Combine(Root, "stubs", "bin", configuration, "net10.0", "Stubs.dll");
             string arguments = "\"" + stubs + "\" --sql " + SqlPort + " --data \"" + Path.Combine(Work, "data") + "\"";
-            foreach (string database in new[] { "SETTINGSDB", "J3DB", "J4DB", "HOTEL_A", "HOTEL_B", "HOTEL_C" })
+            foreach (string database in new[] { "SETTINGSDB", "URLDB", "DBUTILDB", "HOTEL_A", "HOTEL_B", "HOTEL_C" })
                 arguments += " --run " + database + "=\"" + Path.Combine(Root, "StaahFetchService", "schema.sql") + "\"";
             arguments += " --channel " + ChannelPort + " --bookings \"" + Path.Combine(Root, "stubs", "sample-bookings.xml") + "\""
                 + " --receiver " + ReceiverPort + " --inbox \"" + Inbox + "\"";
